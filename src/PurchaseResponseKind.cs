@@ -1,0 +1,6 @@
+public enum PurchaseResponseKind
+{
+	SUCCESS,
+	CANCEL,
+	ERROR
+}
