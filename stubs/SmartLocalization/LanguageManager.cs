@@ -44,7 +44,7 @@ namespace SmartLocalization
                 int split = line.IndexOf('=');
                 if (split > 0)
                 {
-                    _texts[line.Substring(0, split).Trim()] = line.Substring(split + 1).Trim().Replace("\\n", "\n");
+                    _texts[line.Substring(0, split).Trim()] = line.Substring(split + 1).Trim();
                 }
             }
             CurrentlyLoadedCulture = new SmartCultureInfo { languageCode = languageCode };

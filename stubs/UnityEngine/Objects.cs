@@ -12,8 +12,8 @@ namespace UnityEngine
         public virtual string name { get; set; }
 
         /// <summary>
-        /// A fresh copy of the prefab's hierarchy; references inside it point into the copy, events
-        /// start without listeners. The copy joins the scene and wakes at once.
+        /// A fresh copy of the prefab's hierarchy; references inside it point into the copy, and so do
+        /// the listeners of its events. The copy joins the scene and wakes at once.
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -33,7 +33,7 @@ namespace UnityEngine
                     }
                     else if (value is Events.UnityEventBase)
                     {
-                        field.SetValue(pair.Value, Activator.CreateInstance(value.GetType()));
+                        field.SetValue(pair.Value, ((Events.UnityEventBase)value).CopyFor(copies));
                     }
                 }
             }

@@ -12,6 +12,25 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
+        /// <summary>
+        /// For a copied object: listeners on components of the original call the copies instead;
+        /// other listeners were added at run time and are not copied.
+        /// </summary>
+        internal UnityEventBase CopyFor(Dictionary<Object, Object> copies)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType());
+            foreach (Delegate listener in Listeners())
+            {
+                Object target;
+                if (listener.Target is Object && copies.TryGetValue((Object)listener.Target, out target))
+                {
+                    copy.Listeners().Add(Delegate.CreateDelegate(listener.GetType(), target, listener.Method));
+                }
+            }
+            return copy;
+        }
+
+        internal abstract System.Collections.IList Listeners();
     }
 
     public class UnityEvent : UnityEventBase
@@ -19,6 +38,8 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { _listeners.Add(call); }
+
+        internal override System.Collections.IList Listeners() { return _listeners; }
 
         public void Invoke()
         {
@@ -34,6 +55,8 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
+
+        internal override System.Collections.IList Listeners() { return _listeners; }
 
         public void Invoke(T0 arg0)
         {

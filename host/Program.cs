@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The Unity player's part: builds the scene, runs one frame, then turns typed lines into input
+/// and frames until the input ends or the app quits.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string scene = "Main";
+        Player.DataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FluidHost");
+        for (int i = 0; i < args.Length; i++)
+        {
+            switch (args[i])
+            {
+                case "--scene": scene = args[++i]; break;
+                case "--language": Player.Language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), args[++i], true); break;
+                case "--max-texture-size": Player.MaxTextureSize = int.Parse(args[++i]); break;
+                case "--screen": Player.ScreenWidth = int.Parse(args[++i]); Player.ScreenHeight = int.Parse(args[++i]); break;
+                case "--data": Player.DataPath = args[++i]; break;
+                default:
+                    Console.Error.WriteLine("usage: host [--scene Main|Debug|Store] [--language NAME] [--max-texture-size N] [--screen W H] [--data DIR]");
+                    return 2;
+            }
+        }
+        Scenes.Load(scene);
+        Player.RunFrame();
+        string line;
+        while (!Player.Quitting && (line = Console.ReadLine()) != null)
+        {
+            try
+            {
+                Run(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException)
+            {
+                Console.WriteLine("? " + e.Message);
+            }
+        }
+        if (Player.Quitting)
+        {
+            Console.WriteLine("Application quit");
+        }
+        return 0;
+    }
+
+    private static void Run(string[] words)
+    {
+        if (words.Length == 0)
+        {
+            return;
+        }
+        switch (words[0])
+        {
+            case "frames":
+                for (int n = int.Parse(words[1]); n > 0 && !Player.Quitting; n--)
+                {
+                    Player.RunFrame();
+                }
+                break;
+            case "down":
+            case "move":
+                Player.MousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0);
+                Player.MouseButton = true;
+                break;
+            case "up":
+                Player.MouseButton = false;
+                break;
+            case "click":
+                Click(words[1]);
+                break;
+            case "key":
+                Player.KeysDown.Add((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                break;
+            case "screen":
+                Player.ScreenWidth = int.Parse(words[1]);
+                Player.ScreenHeight = int.Parse(words[2]);
+                Scenes.Layout();
+                break;
+            case "answer":
+                NativeToolkit.RateAppAnswer = words[1];
+                break;
+            case "show":
+                Console.Write(Show());
+                break;
+            default:
+                throw new ArgumentException("unknown command: " + words[0]);
+        }
+    }
+
+    /// <summary>
+    /// A GameObject's name as GameObject.Find takes it, then child names or child indexes.
+    /// </summary>
+    public static void Click(string path)
+    {
+        var names = path.Split('/');
+        var go = GameObject.Find(names[0]);
+        if (go == null)
+        {
+            throw new ArgumentException("no active object named " + names[0]);
+        }
+        foreach (var name in names.Skip(1))
+        {
+            int index;
+            var children = Enumerable.Range(0, go.transform.childCount).Select(go.transform.GetChild);
+            var child = int.TryParse(name, out index) ? go.transform.GetChild(index) : children.FirstOrDefault(c => c.name == name);
+            if (child == null)
+            {
+                throw new ArgumentException("no child named " + name + " in " + go.name);
+            }
+            go = child.gameObject;
+        }
+        var selectable = go.GetComponent<Selectable>();
+        if (selectable == null)
+        {
+            throw new ArgumentException(path + " is no Button or Toggle");
+        }
+        int before = Player.Passes.Count;
+        selectable.Click();
+        Console.WriteLine("clicked " + path + ": " + (Player.Passes.Count - before) + " GPU passes");
+    }
+
+    /// <summary>
+    /// Each active UI element with its text, image, state and the layout values scripts set, then
+    /// the GPU passes since the last frame began, repeats counted.
+    /// </summary>
+    public static string Show()
+    {
+        var lines = new List<string> { "screen " + Screen.width + "x" + Screen.height + ", frame " + Player.FrameCount };
+        foreach (var go in Player.ActiveObjects())
+        {
+            var parts = new List<string>();
+            var text = go.GetComponent<Text>();
+            if (text != null) parts.Add("text \"" + text.text.Replace("\n", "\\n") + "\"");
+            var image = go.GetComponent<Image>();
+            if (image != null) parts.Add("image " + (image.sprite == null ? "none" : image.sprite.name + " " + image.sprite.texture.width + "x" + image.sprite.texture.height) + (image.enabled ? "" : " (disabled)"));
+            var raw = go.GetComponent<RawImage>();
+            if (raw != null) parts.Add("texture " + (raw.texture == null ? "none" : raw.texture.ToString()) + ", material " + (raw.material == null ? "none" : raw.material.shader.name) + ", color " + raw.color);
+            var selectable = go.GetComponent<Selectable>();
+            if (selectable != null) parts.Add((selectable.interactable ? "interactable" : "not interactable"));
+            var toggle = go.GetComponent<Toggle>();
+            if (toggle != null) parts.Add(toggle.isOn ? "on" : "off");
+            var fluid = go.GetComponent<FluidBehavior>();
+            if (fluid != null) parts.Add("fluid " + (fluid.enabled ? "enabled" : "disabled") + (fluid.Pause ? ", paused" : "") + ", mode " + fluid.FluidRenderMode + ", " + fluid.DebugOutput.text);
+            var animator = go.GetComponent<Animator>();
+            if (animator != null) parts.Add(animator.Triggers.ContainsKey("slide") && animator.Triggers["slide"] % 2 == 1 ? "dialog shown" : "dialog hidden");
+            var group = go.GetComponent<CanvasGroup>();
+            if (group != null) parts.Add("alpha " + group.alpha.ToString("0.##"));
+            var scaler = go.GetComponent<CanvasScaler>();
+            if (scaler != null) parts.Add("reference resolution " + scaler.referenceResolution);
+            var grid = go.GetComponent<GridLayoutGroup>();
+            if (grid != null) parts.Add("grid " + grid.constraint);
+            var scroll = go.GetComponent<ScrollRect>();
+            if (scroll != null) parts.Add("scroll velocity " + scroll.velocity);
+            if (parts.Count > 0)
+            {
+                lines.Add(PathOf(go) + ": " + string.Join(", ", parts));
+            }
+        }
+        lines.Add("GPU passes:");
+        for (int i = 0; i < Player.Passes.Count; i++)
+        {
+            var pass = Player.Passes[i];
+            int repeats = 1;
+            while (i + 1 < Player.Passes.Count && Player.Passes[i + 1].Shader == pass.Shader)
+            {
+                repeats++;
+                i++;
+            }
+            var values = pass.Properties.Where(p => !(p.Value is Texture)).Select(p => p.Key + "=" + p.Value);
+            lines.Add("  " + pass.Shader + (repeats > 1 ? " x" + repeats : "") + " -> " + pass.Destination.width + "x" + pass.Destination.height + " " + string.Join(" ", values));
+        }
+        return string.Join("\n", lines) + "\n";
+    }
+
+    private static string PathOf(GameObject go)
+    {
+        return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+    }
+}
