@@ -37,6 +37,5 @@ public class NativeToolkit : MonoBehaviour
     internal static void Reset()
     {
         OnImageSaved = null;
-        RateAppAnswer = "1";
     }
 }

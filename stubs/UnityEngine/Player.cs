@@ -53,6 +53,7 @@ namespace UnityEngine
             Prefabs.Clear();
             Passes.Clear();
             KeysDown.Clear();
+            MousePosition = Vector3.zero;
             MouseButton = false;
             Touches = new Touch[0];
             Quitting = false;
@@ -85,7 +86,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame, at least 1/60 s after the last: Start for what has not started, then Update
+        /// One frame, at least 1/60 s after the last one ended: Start for what has not started, then Update
         /// for enabled behaviours of active objects. Keys held for this frame are let go after it.
         /// </summary>
         public static void RunFrame()
@@ -95,7 +96,6 @@ namespace UnityEngine
             {
                 System.Threading.Thread.Sleep(wait);
             }
-            _lastFrame = Clock.Elapsed;
             Passes.Clear();
             FrameCount++;
             foreach (var component in Live().Where(c => !c.Started))
@@ -108,6 +108,7 @@ namespace UnityEngine
                 Send(component, "Update");
             }
             KeysDown.Clear();
+            _lastFrame = Clock.Elapsed;
         }
 
         public static IEnumerable<GameObject> ActiveObjects()
