@@ -14,7 +14,7 @@ public class NativeToolkit : MonoBehaviour
     /// </summary>
     public static string RateAppAnswer = "1";
 
-    public static void SaveImage(Texture2D texture, string fileName, string fileType = "jpeg")
+    public static void SaveImage(Texture2D texture, string fileName, string fileType)
     {
         string folder = Path.Combine(Application.persistentDataPath, "Gallery");
         Directory.CreateDirectory(folder);

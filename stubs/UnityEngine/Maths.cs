@@ -62,7 +62,6 @@ namespace UnityEngine
             }
         }
 
-        public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 
@@ -197,8 +196,6 @@ namespace UnityEngine
         {
             return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
         }
-
-        public override string ToString() { return string.Format("(x:{0}, y:{1}, width:{2}, height:{3})", x, y, width, height); }
     }
 
     public class RectOffset

@@ -17,7 +17,7 @@ namespace UnityEngine
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            var source = (GameObject)(Object)original;
             var copies = new Dictionary<Object, Object>();
             GameObject copy = source.CopyHierarchy(copies);
             copy.name = source.name + "(Clone)";
