@@ -89,14 +89,14 @@ namespace Soomla.Store
 
     public static class StoreEvents
     {
-        public static event Action OnBillingNotSupported;
-        public static event Action<VirtualGood, int, int> OnGoodBalanceChanged;
-        public static event Action<PurchasableVirtualItem, string> OnItemPurchased;
-        public static event Action<PurchasableVirtualItem> OnItemPurchaseStarted;
-        public static event Action<PurchasableVirtualItem, string, Dictionary<string, string>> OnMarketPurchase;
-        public static event Action<PurchasableVirtualItem> OnMarketPurchaseCancelled;
-        public static event Action<PurchasableVirtualItem> OnMarketPurchaseStarted;
-        public static event Action<int> OnUnexpectedStoreError;
+        public static Action OnBillingNotSupported;
+        public static Action<VirtualGood, int, int> OnGoodBalanceChanged;
+        public static Action<PurchasableVirtualItem, string> OnItemPurchased;
+        public static Action<PurchasableVirtualItem> OnItemPurchaseStarted;
+        public static Action<PurchasableVirtualItem, string, Dictionary<string, string>> OnMarketPurchase;
+        public static Action<PurchasableVirtualItem> OnMarketPurchaseCancelled;
+        public static Action<PurchasableVirtualItem> OnMarketPurchaseStarted;
+        public static Action<int> OnUnexpectedStoreError;
 
         internal static void Reset()
         {
