@@ -96,7 +96,7 @@ public static class Program
     /// <summary>
     /// A GameObject's name as GameObject.Find takes it, then child names or child indexes.
     /// </summary>
-    public static void Click(string path)
+    public static GameObject FindPath(string path)
     {
         var names = path.Split('/');
         var go = GameObject.Find(names[0]);
@@ -115,7 +115,12 @@ public static class Program
             }
             go = child.gameObject;
         }
-        var selectable = go.GetComponent<Selectable>();
+        return go;
+    }
+
+    public static void Click(string path)
+    {
+        var selectable = FindPath(path).GetComponent<Selectable>();
         if (selectable == null)
         {
             throw new ArgumentException(path + " is no Button or Toggle");

@@ -54,14 +54,7 @@ public static class Game
 
     public static T Get<T>(string path)
     {
-        var names = path.Split('/');
-        var go = GameObject.Find(names[0]);
-        foreach (var name in names.Skip(1))
-        {
-            int index;
-            go = (int.TryParse(name, out index) ? go.transform.GetChild(index) : Enumerable.Range(0, go.transform.childCount).Select(go.transform.GetChild).First(c => c.name == name)).gameObject;
-        }
-        return go.GetComponent<T>();
+        return Program.FindPath(path).GetComponent<T>();
     }
 
     /// <summary>
