@@ -158,7 +158,8 @@ namespace UnityEngine
 
         internal void Wake()
         {
-            foreach (var component in Player.Components().Where(c => Hierarchy().Contains(c.gameObject)).ToList())
+            var hierarchy = new HashSet<GameObject>(Hierarchy());
+            foreach (var component in Player.Components().Where(c => hierarchy.Contains(c.gameObject)).ToList())
             {
                 if (component.gameObject.activeInHierarchy)
                 {

@@ -156,7 +156,7 @@ namespace UnityEngine
             {
                 gameObject = gameObject.transform.parent.gameObject;
             }
-            return Roots.Contains(gameObject);
+            return IsRoot(gameObject);
         }
 
         private static IEnumerable<Component> Live()
