@@ -14,19 +14,32 @@ public static class Program
     {
         string scene = "Main";
         Player.DataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FluidHost");
-        for (int i = 0; i < args.Length; i++)
+        try
         {
-            switch (args[i])
+            for (int i = 0; i < args.Length; i++)
             {
-                case "--scene": scene = args[++i]; break;
-                case "--language": Player.Language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), args[++i], true); break;
-                case "--max-texture-size": Player.MaxTextureSize = int.Parse(args[++i]); break;
-                case "--screen": Player.ScreenWidth = int.Parse(args[++i]); Player.ScreenHeight = int.Parse(args[++i]); break;
-                case "--data": Player.DataPath = args[++i]; break;
-                default:
-                    Console.Error.WriteLine("usage: host [--scene Main|Debug|Store] [--language NAME] [--max-texture-size N] [--screen W H] [--data DIR]");
-                    return 2;
+                switch (args[i])
+                {
+                    case "--scene":
+                        scene = args[++i];
+                        if (scene != "Main" && scene != "Debug" && scene != "Store")
+                        {
+                            throw new ArgumentException("unknown scene: " + scene);
+                        }
+                        break;
+                    case "--language": Player.Language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), args[++i], true); break;
+                    case "--max-texture-size": Player.MaxTextureSize = int.Parse(args[++i]); break;
+                    case "--screen": Player.ScreenWidth = int.Parse(args[++i]); Player.ScreenHeight = int.Parse(args[++i]); break;
+                    case "--data": Player.DataPath = args[++i]; break;
+                    case "--answer": NativeToolkit.RateAppAnswer = int.Parse(args[++i]).ToString(); break;
+                    default: throw new ArgumentException("unknown option: " + args[i]);
+                }
             }
+        }
+        catch (Exception e) when (e is ArgumentException || e is FormatException || e is OverflowException || e is IndexOutOfRangeException)
+        {
+            Console.Error.WriteLine("usage: host [--scene Main|Debug|Store] [--language NAME] [--max-texture-size N] [--screen W H] [--data DIR] [--answer N]");
+            return 2;
         }
         Scenes.Load(scene);
         Player.RunFrame();
@@ -82,8 +95,8 @@ public static class Program
                 Player.ScreenHeight = int.Parse(words[2]);
                 Scenes.Layout();
                 break;
-            case "answer":
-                NativeToolkit.RateAppAnswer = words[1];
+            case "touch":
+                Touch(words.Skip(1).Select(float.Parse).ToArray());
                 break;
             case "show":
                 Console.Write(Show());
@@ -131,8 +144,31 @@ public static class Program
     }
 
     /// <summary>
+    /// Fingers down at these screen pixels (x, y pairs) from the next frame on, each moved by its
+    /// distance from the same finger of the last touch; none lifts them all. The mouse follows the first.
+    /// </summary>
+    public static void Touch(params float[] coordinates)
+    {
+        if (coordinates.Length % 2 == 1)
+        {
+            throw new ArgumentException("touch takes X Y pairs");
+        }
+        var touches = new Touch[coordinates.Length / 2];
+        for (int i = 0; i < touches.Length; i++)
+        {
+            var position = new Vector2(coordinates[2 * i], coordinates[2 * i + 1]);
+            touches[i] = new Touch { position = position, deltaPosition = i < Player.Touches.Length ? position - Player.Touches[i].position : Vector2.zero };
+        }
+        Player.Touches = touches;
+        if (touches.Length > 0)
+        {
+            Player.MousePosition = touches[0].position;
+        }
+    }
+
+    /// <summary>
     /// Each active UI element with its text, image, state and the layout values scripts set, then
-    /// the GPU passes since the last frame began, repeats counted.
+    /// the GPU passes since the last frame began, identical repeats counted.
     /// </summary>
     public static string Show()
     {
@@ -168,17 +204,17 @@ public static class Program
             }
         }
         lines.Add("GPU passes:");
-        for (int i = 0; i < Player.Passes.Count; i++)
+        var passes = Player.Passes.Select(pass => pass.Shader + " -> " + pass.Destination.width + "x" + pass.Destination.height + " "
+            + string.Join(" ", pass.Properties.Where(p => !(p.Value is Texture)).Select(p => p.Key + "=" + p.Value))).ToList();
+        for (int i = 0; i < passes.Count; i++)
         {
-            var pass = Player.Passes[i];
             int repeats = 1;
-            while (i + 1 < Player.Passes.Count && Player.Passes[i + 1].Shader == pass.Shader)
+            while (i + 1 < passes.Count && passes[i + 1] == passes[i])
             {
                 repeats++;
                 i++;
             }
-            var values = pass.Properties.Where(p => !(p.Value is Texture)).Select(p => p.Key + "=" + p.Value);
-            lines.Add("  " + pass.Shader + (repeats > 1 ? " x" + repeats : "") + " -> " + pass.Destination.width + "x" + pass.Destination.height + " " + string.Join(" ", values));
+            lines.Add("  " + passes[i] + (repeats > 1 ? " x" + repeats : ""));
         }
         return string.Join("\n", lines) + "\n";
     }

@@ -39,6 +39,23 @@ public static class Game
         Player.RunFrame();
     }
 
+    /// <summary>
+    /// Runs the host program in this process with these options and no typed input.
+    /// </summary>
+    public static int Host(params string[] args)
+    {
+        var input = Console.In;
+        Console.SetIn(new StringReader(""));
+        try
+        {
+            return Program.Main(args);
+        }
+        finally
+        {
+            Console.SetIn(input);
+        }
+    }
+
     public static void Frames(int count)
     {
         for (int i = 0; i < count; i++)

@@ -253,9 +253,10 @@ public class JobTests
         {
             Assert.DoesNotContain("Rate This App", Game.CaptureLog(() => Game.Launch(dataFolder: folder)));
         }
-        string log = Game.CaptureLog(() => Game.Launch(dataFolder: folder));
+        string log = Game.CaptureLog(() => Assert.Equal(0, Game.Host("--data", folder, "--answer", "2")));
         Assert.Contains("[Rate This App] Enjoying Primal Paint?", log);
         Assert.Contains("[Rate Now] [Later] [No, Thanks]", log);
+        Assert.Contains("Rate app prompt result: 2", log);
         Assert.Equal(0, PlayerPrefs.GetInt("LaunchCount"));
     }
 

@@ -128,6 +128,40 @@ public class RuleTests
     }
 
     [Fact]
+    public void SeveralFingersSplatOnceEachAtTheirOwnPositionWithTheDeltaDoubled()
+    {
+        Game.Launch();
+        Program.Touch(200, 400, 400, 400);
+        Game.Frames(1);
+        Program.Touch(210, 410, 410, 410);
+        Game.Frames(1);
+        var particles = Game.Passes("AddParticleSplat").Select(p => (Vector4)p.Properties["_Position"]).ToArray();
+        var velocities = Game.Passes("AddVelocitySplatX").Select(p => (Vector4)p.Properties["_Position"]).ToArray();
+        Assert.Equal(2, particles.Length);
+        Assert.Equal(2, velocities.Length);
+        Assert.Equal(2, Game.Passes("AddVelocitySplatY").Length);
+        for (int finger = 0; finger < 2; finger++)
+        {
+            float x = 210 + 200 * finger;
+            Assert.Equal(x / 600, particles[finger].x, 3);
+            Assert.Equal(410f / 725, particles[finger].y, 3);
+            // The velocity lands at the end of the finger's move, which counts twice.
+            Assert.Equal((x + 20) / 600, velocities[finger].x, 3);
+            Assert.Equal(430f / 725, velocities[finger].y, 3);
+        }
+        Program.Touch();
+        Game.Frames(1);
+        Assert.DoesNotContain(Game.PassNames(), name => name.Contains("Splat"));
+    }
+
+    [Fact]
+    public void TheHostRefusesABadOptionValue()
+    {
+        Assert.Equal(2, Game.Host("--language", "Klingon"));
+        Assert.Equal(2, Game.Host("--screen", "wide", "800"));
+    }
+
+    [Fact]
     public void ResizingThePhysicsCopiesEveryFieldAndCloningRefusesTheSameSize()
     {
         var physics = new FluidPhysics();

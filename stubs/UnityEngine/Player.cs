@@ -87,7 +87,8 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame, at least 1/60 s after the last one ended: Start for what has not started, then Update
-        /// for enabled behaviours of active objects. Keys held for this frame are let go after it.
+        /// for enabled behaviours of active objects. Keys held for this frame are let go after it, and
+        /// fingers stop moving.
         /// </summary>
         public static void RunFrame()
         {
@@ -108,6 +109,7 @@ namespace UnityEngine
                 Send(component, "Update");
             }
             KeysDown.Clear();
+            Touches = Touches.Select(t => new Touch { position = t.position }).ToArray();
             _lastFrame = Clock.Elapsed;
         }
 
