@@ -22,6 +22,10 @@ public class FluidColorRamp
         {
             _generatedByGradient = ColorGradient;
             _generatedByRenderMode = renderMode;
+            if (_colorRamp != null)
+            {
+                Object.Destroy(_colorRamp);
+            }
             _colorRamp = Generate(ColorGradient, renderMode);
         }
 

@@ -37,17 +37,15 @@ public class FluidGraphics
     /// </summary>
     public void SetFluidRenderMode(FluidRenderMode renderMode, BufferedRenderTexture pressure, RawImage renderTargetImage)
     {
-        _renderTarget = renderTargetImage;
-
         // Materials load before the early return so a first call with the default mode still has
         // them.
         LoadMaterialsIfNeeded();
 
-        // The default enum value counts as already chosen, so the first call with that mode never
-        // assigns a material to the image.
-        if (_fluidRenderMode == renderMode)
+        // A new image has no fluid material yet, so the first call assigns one whatever the mode.
+        if (_fluidRenderMode == renderMode && _renderTarget == renderTargetImage)
             return;
 
+        _renderTarget = renderTargetImage;
         _fluidRenderMode = renderMode;
 
         if (_fluidRenderMode == FluidRenderMode.Fluid) {

@@ -1,6 +1,5 @@
 /// <summary>
-/// How the fluid is drawn. Fluid is not the default value, so the first preset chosen always
-/// gives the image its material.
+/// How the fluid is drawn.
 /// </summary>
 public enum FluidRenderMode
 {

@@ -85,6 +85,9 @@ public abstract class FluidSplatManipulator : MonoBehaviour
                 Vector2 positionInFluidCoords = Vector2.zero;
                 if (UnityEngine.Input.multiTouchEnabled && UnityEngine.Input.touchCount > 1) {
                     foreach (var touch in UnityEngine.Input.touches) {
+                        if (!screenBounds.Contains(touch.position) || menuBounds.Contains(touch.position)) {
+                            continue;
+                        }
                         deltaPositionInFluidCoords = touch.deltaPosition;
                         // Divides by the on-screen size so positions and deltas lie in 0..1 of the
                         // fluid area.

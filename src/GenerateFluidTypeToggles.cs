@@ -288,7 +288,7 @@ public class GenerateFluidTypeToggles : MonoBehaviour
 		SetPressureDissipation(0.992f);
 		SetFluidDensity(0f, 1f);
 		SetFluidVelocityDissipation(0.9f);
-		// This preset leaves viscosity as it was, so it keeps whatever the previous preset set.
+		SetFluidViscosity(0f);
 		SetFluidQuality(FluidResolution.FR_512, FluidResolution.FR_1024, 2);
 		ZeroEmitters();
 

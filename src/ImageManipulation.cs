@@ -18,7 +18,7 @@ public class ImageManipulation : MonoBehaviour
 			// the padding border; outside it the write pixels are kept.
 			Color a = array[i] * readColorModifier;
 			Color b = array2[i];
-			if (num > padding && num2 > padding && num < width - padding && num2 <= height - padding)
+			if (num > padding && num2 > padding && num < width - padding && num2 < height - padding)
 			{
 				b = Color.Lerp(a, b, 1f - a.a);
 			}
@@ -62,6 +62,7 @@ public class ImageManipulation : MonoBehaviour
 		RenderTexture renderTexture = RenderTextureFactory.CreateRenderTexture(width, height, RenderTextureFormat.ARGBFloat);
 		ShaderFunctions.RenderToTexture(texture, renderTexture);
 		Color[] pixels = ImageManipulation.GetPixels(renderTexture);
+		RenderTextureFactory.Release(renderTexture);
 		return pixels;
 	}
 
@@ -73,6 +74,8 @@ public class ImageManipulation : MonoBehaviour
 		RenderTexture.active = texture;
 		texture2D.ReadPixels(new Rect(0f, 0f, (float)texture.width, (float)texture.height), 0, 0);
 		RenderTexture.active = active;
-		return texture2D.GetPixels();
+		Color[] pixels = texture2D.GetPixels();
+		Object.Destroy(texture2D);
+		return pixels;
 	}
 }

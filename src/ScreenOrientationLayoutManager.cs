@@ -98,7 +98,7 @@ public class ScreenOrientationLayoutManager : MonoBehaviour
 		_fluidColorGridLayout.spacing = new Vector2(0, 6);
 		_fluidColorGridLayout.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
 
-		_fluidTypeTransform.sizeDelta = new Vector2(70f, _fluidTypeTransform.sizeDelta.y);
+		_fluidTypeTransform.sizeDelta = new Vector2(70f, 0f);
 		_fluidTypeTransform.anchorMin = new Vector2(0f, 0f);
 		_fluidTypeTransform.anchorMax = new Vector2(0f, 1f);
 		_fluidTypeTransform.pivot = new Vector2(0f, 0.5f);

@@ -15,6 +15,11 @@ public class ScreenshotService : MonoBehaviour
 		NativeToolkit.OnImageSaved += ScreenshotSaved;
 	}
 
+	private void OnDestroy()
+	{
+		NativeToolkit.OnImageSaved -= ScreenshotSaved;
+	}
+
 	private void Update()
 	{
 		this.gameObject.GetComponent<UnityEngine.UI.Button>().interactable = this.CanScreenshot;
@@ -61,6 +66,10 @@ public class ScreenshotService : MonoBehaviour
 			// region of the wrong size.
 			if (this._screenshotReadBuffer == null || this._screenshotReadBuffer.width != width || this._screenshotReadBuffer.height != height)
 			{
+				if (this._screenshotReadBuffer != null)
+				{
+					UnityEngine.Object.Destroy(this._screenshotReadBuffer);
+				}
 				this._screenshotReadBuffer = new Texture2D(width, height, TextureFormat.ARGB32, false);
 			}
 			return this._screenshotReadBuffer;

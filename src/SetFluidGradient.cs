@@ -179,5 +179,6 @@ public class SetFluidGradient : MonoBehaviour
 	{
 		Texture2D texture = ImageManipulation.MergeTextures(checkedTexture, background, 10, checkedColor, 256, 256);
 		ImageManipulation.SaveTexture(texture, "FluidTypeIcon" + UnityEngine.Random.value);
+		UnityEngine.Object.Destroy(texture);
 	}
 }

@@ -48,6 +48,11 @@ public class JobTests
         Assert.NotNull(image.texture);
         Assert.StartsWith("FPS: ", Game.Get<FluidBehavior>("Fluid").DebugOutput.text);
 
+        // A first call with the mode that the enum starts at still gives the image its material.
+        var heightImage = new GameObject("Height", typeof(RawImage)).GetComponent<RawImage>();
+        new FluidGraphics().SetFluidRenderMode(default(FluidRenderMode), null, heightImage);
+        Assert.Equal("Fluid/FluidRenderer", heightImage.material.shader.name);
+
         // Goo has viscosity and a fluid density, so the density is built from the height and viscosity runs;
         // the first frame also makes the density's back buffer.
         Game.Click("FluidTypeToggles/2");
@@ -303,6 +308,8 @@ public class JobTests
         Assert.Equal(GridLayoutGroup.Constraint.FixedColumnCount, Game.Get<GridLayoutGroup>("FluidTypeToggles").constraint);
         Assert.Equal(GridLayoutGroup.Constraint.FixedColumnCount, Game.Get<GridLayoutGroup>("FluidColorGrid").constraint);
         Assert.Equal(new Vector2(75, 0), Game.Get<RectTransform>("FluidPanel").offsetMin);
+        // The type bar now stretches over the height, so it takes no extra height from portrait.
+        Assert.Equal(new Vector2(70, 0), Game.Get<RectTransform>("FluidTypeToggles").sizeDelta);
         Assert.True(Game.Get<ScrollRect>("FluidColorScrollRect").vertical);
 
         Player.ScreenWidth = 600;
@@ -441,8 +448,13 @@ public class JobTests
         gradient.colorKeys = new[] { new GradientColorKey(Color.black, 0), new GradientColorKey(Color.white, 1) };
         Assert.Equal(0.5f, ImageManipulation.Average(gradient, 0, 1).g, 2);
         Game.Launch();
-        var merged = ImageManipulation.MergeTextures(new Texture2D(8, 8), new Texture2D(8, 8), 1, Color.white, 16, 16);
+        var read = new Texture2D(8, 8);
+        var write = new Texture2D(8, 8);
+        int held = Texture.Held;
+        var merged = ImageManipulation.MergeTextures(read, write, 1, Color.white, 16, 16);
         Assert.Equal(16 * 16, merged.GetPixels().Length);
+        // Only the merged texture is kept: the buffers that read both textures back are let go.
+        Assert.Equal(held + 1, Texture.Held);
         string folder = Game.NewDataFolder();
         Directory.SetCurrentDirectory(folder);
         ImageManipulation.SaveTexture(merged, "merged");

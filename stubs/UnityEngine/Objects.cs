@@ -42,6 +42,19 @@ namespace UnityEngine
             return (T)copies[original];
         }
 
+        /// <summary>
+        /// Only textures are destroyed here: their memory is let go at once, where Unity waits for the
+        /// end of the frame.
+        /// </summary>
+        public static void Destroy(Object obj)
+        {
+            var texture = obj as Texture;
+            if (texture != null)
+            {
+                texture.Hold(false);
+            }
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             // The stand-in holds one scene at a time, so there is no load for the object to survive.

@@ -21,6 +21,7 @@ namespace UnityEngine
     public class Texture : Object
     {
         private static int _count;
+        private bool _held;
 
         protected Texture(int width, int height)
         {
@@ -33,6 +34,21 @@ namespace UnityEngine
         public int height { get; private set; }
         public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
+
+        /// <summary>
+        /// Stand-in only: how many textures hold memory, made and not destroyed (render textures:
+        /// created and not released).
+        /// </summary>
+        public static int Held { get; private set; }
+
+        internal void Hold(bool held)
+        {
+            if (held != _held)
+            {
+                _held = held;
+                Held += held ? 1 : -1;
+            }
+        }
 
         public override string ToString() { return name + " " + width + "x" + height; }
     }
@@ -48,6 +64,7 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : base(width, height)
         {
             _pixels = new Color[width * height];
+            Hold(true);
         }
 
         public Color[] GetPixels()
@@ -109,8 +126,8 @@ namespace UnityEngine
         public bool generateMips { get; set; }
         public bool enableRandomWrite { get; set; }
 
-        public bool Create() { return true; }
-        public void Release() { }
+        public bool Create() { Hold(true); return true; }
+        public void Release() { Hold(false); }
     }
 
     public class Sprite : Object
