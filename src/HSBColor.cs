@@ -32,11 +32,11 @@ public struct HSBColor
 
 	public HSBColor(Color col)
 	{
-		HSBColor hSBColor = HSBColor.FromColor(col);
-		this.h = hSBColor.h;
-		this.s = hSBColor.s;
-		this.b = hSBColor.b;
-		this.a = hSBColor.a;
+		HSBColor hsbColor = HSBColor.FromColor(col);
+		this.h = hsbColor.h;
+		this.s = hsbColor.s;
+		this.b = hsbColor.b;
+		this.a = hsbColor.a;
 	}
 
 	public static HSBColor FromColor(Color color)
@@ -45,34 +45,34 @@ public struct HSBColor
 		float r = color.r;
 		float g = color.g;
 		float b = color.b;
-		float num = Mathf.Max(r, Mathf.Max(g, b));
+		float max = Mathf.Max(r, Mathf.Max(g, b));
 		// Black returns hue and saturation 0, which also keeps the saturation division below off
 		// zero.
-		if (num <= 0f)
+		if (max <= 0f)
 		{
 			return result;
 		}
-		float num2 = Mathf.Min(r, Mathf.Min(g, b));
-		float num3 = num - num2;
-		if (num > num2)
+		float min = Mathf.Min(r, Mathf.Min(g, b));
+		float delta = max - min;
+		if (max > min)
 		{
-			if (g == num)
+			if (g == max)
 			{
 				// Green maximum gives 60 to 180 degrees, blue maximum 180 to 300, red maximum the
 				// rest, wrapping negative hues by 360.
-				result.h = (b - r) / num3 * 60f + 120f;
+				result.h = (b - r) / delta * 60f + 120f;
 			}
-			else if (b == num)
+			else if (b == max)
 			{
-				result.h = (r - g) / num3 * 60f + 240f;
+				result.h = (r - g) / delta * 60f + 240f;
 			}
 			else if (b > g)
 			{
-				result.h = (g - b) / num3 * 60f + 360f;
+				result.h = (g - b) / delta * 60f + 360f;
 			}
 			else
 			{
-				result.h = (g - b) / num3 * 60f;
+				result.h = (g - b) / delta * 60f;
 			}
 			if (result.h < 0f)
 			{
@@ -86,69 +86,69 @@ public struct HSBColor
 		// Degrees become a 0..1 fraction by multiplying with 1/360, e.g. 120 degrees becomes
 		// 0.333.
 		result.h *= 0.002777778f;
-		result.s = num3 / num * 1f;
-		result.b = num;
+		result.s = delta / max;
+		result.b = max;
 		return result;
 	}
 
 	public static Color ToColor(HSBColor hsbColor)
 	{
-		float num = hsbColor.b;
-		float num2 = hsbColor.b;
-		float num3 = hsbColor.b;
+		float r = hsbColor.b;
+		float g = hsbColor.b;
+		float b = hsbColor.b;
 		if (hsbColor.s != 0f)
 		{
-			float b = hsbColor.b;
+			float max = hsbColor.b;
 			// The chroma is brightness times saturation; the smallest channel is brightness minus
 			// that, e.g. b 0.8, s 0.5 gives 0.4 and 0.4.
-			float num4 = hsbColor.b * hsbColor.s;
-			float num5 = hsbColor.b - num4;
-			float num6 = hsbColor.h * 360f;
-			if (num6 < 60f)
+			float chroma = hsbColor.b * hsbColor.s;
+			float min = hsbColor.b - chroma;
+			float hue = hsbColor.h * 360f;
+			if (hue < 60f)
 			{
-				num = b;
-				num2 = num6 * num4 / 60f + num5;
-				num3 = num5;
+				r = max;
+				g = hue * chroma / 60f + min;
+				b = min;
 			}
-			else if (num6 < 120f)
+			else if (hue < 120f)
 			{
-				num = -(num6 - 120f) * num4 / 60f + num5;
-				num2 = b;
-				num3 = num5;
+				r = -(hue - 120f) * chroma / 60f + min;
+				g = max;
+				b = min;
 			}
-			else if (num6 < 180f)
+			else if (hue < 180f)
 			{
-				num = num5;
-				num2 = b;
-				num3 = (num6 - 120f) * num4 / 60f + num5;
+				r = min;
+				g = max;
+				b = (hue - 120f) * chroma / 60f + min;
 			}
-			else if (num6 < 240f)
+			else if (hue < 240f)
 			{
-				num = num5;
-				num2 = -(num6 - 240f) * num4 / 60f + num5;
-				num3 = b;
+				r = min;
+				g = -(hue - 240f) * chroma / 60f + min;
+				b = max;
 			}
-			else if (num6 < 300f)
+			else if (hue < 300f)
 			{
-				num = (num6 - 240f) * num4 / 60f + num5;
-				num2 = num5;
-				num3 = b;
+				r = (hue - 240f) * chroma / 60f + min;
+				g = min;
+				b = max;
 			}
-			else if (num6 <= 360f)
+			else if (hue <= 360f)
 			{
-				num = b;
-				num2 = num5;
-				num3 = -(num6 - 360f) * num4 / 60f + num5;
+				r = max;
+				g = min;
+				b = -(hue - 360f) * chroma / 60f + min;
 			}
 			else
 			{
 				// A hue above one full turn yields black.
-				num = 0f;
-				num2 = 0f;
-				num3 = 0f;
+				r = 0f;
+				g = 0f;
+				b = 0f;
 			}
 		}
-		return new Color(Mathf.Clamp01(num), Mathf.Clamp01(num2), Mathf.Clamp01(num3), hsbColor.a);
+		return new Color(Mathf.Clamp01(r), Mathf.Clamp01(g), Mathf.Clamp01(b), hsbColor.a);
 	}
 
 	public Color ToColor()
@@ -158,15 +158,7 @@ public struct HSBColor
 
 	public override string ToString()
 	{
-		return string.Concat(new object[]
-		{
-			"H:",
-			this.h,
-			" S:",
-			this.s,
-			" B:",
-			this.b
-		});
+		return "H:" + this.h + " S:" + this.s + " B:" + this.b;
 	}
 
 	public static HSBColor Lerp(HSBColor a, HSBColor b, float t)
@@ -199,16 +191,16 @@ public struct HSBColor
 			{
 				// LerpAngle turns the shorter way round, and the result is brought back into
 				// 0..360 before scaling to 0..1.
-				float num = Mathf.LerpAngle(a.h * 360f, b.h * 360f, t);
-				while (num < 0f)
+				float hue = Mathf.LerpAngle(a.h * 360f, b.h * 360f, t);
+				while (hue < 0f)
 				{
-					num += 360f;
+					hue += 360f;
 				}
-				while (num > 360f)
+				while (hue > 360f)
 				{
-					num -= 360f;
+					hue -= 360f;
 				}
-				h = num / 360f;
+				h = hue / 360f;
 			}
 			s = Mathf.Lerp(a.s, b.s, t);
 		}
