@@ -7,26 +7,26 @@ public class ImageManipulation : MonoBehaviour
 
 	public static Texture2D MergeTextures(Texture2D read, Texture2D write, int padding, Color readColorModifier, int width, int height)
 	{
-		Texture2D texture2D = new Texture2D(width, height);
-		Color[] array = ImageManipulation.SafeGetPixels(read, width, height);
-		Color[] array2 = ImageManipulation.SafeGetPixels(write, width, height);
-		for (int i = 0; i < array2.Length; i++)
+		Texture2D merged = new Texture2D(width, height);
+		Color[] readPixels = ImageManipulation.SafeGetPixels(read, width, height);
+		Color[] writePixels = ImageManipulation.SafeGetPixels(write, width, height);
+		for (int i = 0; i < writePixels.Length; i++)
 		{
-			int num = i % width;
-			int num2 = i / width;
+			int x = i % width;
+			int y = i / width;
 			// Read pixels are tinted and laid over the write texture by their alpha, only inside
 			// the padding border; outside it the write pixels are kept.
-			Color a = array[i] * readColorModifier;
-			Color b = array2[i];
-			if (num > padding && num2 > padding && num < width - padding && num2 < height - padding)
+			Color readColor = readPixels[i] * readColorModifier;
+			Color writeColor = writePixels[i];
+			if (x > padding && y > padding && x < width - padding && y < height - padding)
 			{
-				b = Color.Lerp(a, b, 1f - a.a);
+				writeColor = Color.Lerp(readColor, writeColor, 1f - readColor.a);
 			}
-			array2[i] = b;
+			writePixels[i] = writeColor;
 		}
-		texture2D.SetPixels(array2);
-		texture2D.Apply();
-		return texture2D;
+		merged.SetPixels(writePixels);
+		merged.Apply();
+		return merged;
 	}
 
 	public static void SaveTexture(Texture2D texture, string imageName)
@@ -38,21 +38,21 @@ public class ImageManipulation : MonoBehaviour
 		{
 			Directory.CreateDirectory(ImageManipulation.TextureOutputDirectory);
 		}
-		string text = ImageManipulation.TextureOutputDirectory + imageName + ".png";
-		File.WriteAllBytes(text, bytes);
-		Debug.Log("Screenshot saved: " + text);
+		string path = ImageManipulation.TextureOutputDirectory + imageName + ".png";
+		File.WriteAllBytes(path, bytes);
+		Debug.Log("Screenshot saved: " + path);
 	}
 
 	public static Color Average(Gradient gradient, float start, float end)
 	{
-		Vector4 vector = default(Vector4);
+		Vector4 sum = default(Vector4);
 		// Averages 256 evenly spaced samples from start up to, but not including, end.
 		for (int i = 0; i < 256; i++)
 		{
-			vector += gradient.Evaluate((float)i / 256f * (end - start) + start);
+			sum += gradient.Evaluate(i / 256f * (end - start) + start);
 		}
-		vector /= 256f;
-		return vector;
+		sum /= 256f;
+		return sum;
 	}
 
 	public static Color[] SafeGetPixels(Texture texture, int width, int height)
@@ -68,14 +68,14 @@ public class ImageManipulation : MonoBehaviour
 
 	public static Color[] GetPixels(RenderTexture texture)
 	{
-		Texture2D texture2D = new Texture2D(texture.width, texture.height, TextureFormat.RGBAFloat, false);
+		Texture2D readBack = new Texture2D(texture.width, texture.height, TextureFormat.RGBAFloat, false);
 		// ReadPixels reads from the active target, so it is set for the read and then restored.
 		RenderTexture active = RenderTexture.active;
 		RenderTexture.active = texture;
-		texture2D.ReadPixels(new Rect(0f, 0f, (float)texture.width, (float)texture.height), 0, 0);
+		readBack.ReadPixels(new Rect(0f, 0f, texture.width, texture.height), 0, 0);
 		RenderTexture.active = active;
-		Color[] pixels = texture2D.GetPixels();
-		Object.Destroy(texture2D);
+		Color[] pixels = readBack.GetPixels();
+		Object.Destroy(readBack);
 		return pixels;
 	}
 }
