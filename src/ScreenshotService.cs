@@ -100,17 +100,17 @@ public class ScreenshotService : MonoBehaviour
 		// restored for the rest of rendering.
 		RenderTexture active = RenderTexture.active;
 		RenderTexture.active = this.ScreenshotRenderBuffer;
-		this.ScreenshotReadBuffer.ReadPixels(new Rect(0f, 0f, (float)this.ScreenshotRenderBuffer.width, (float)this.ScreenshotRenderBuffer.height), 0, 0);
+		this.ScreenshotReadBuffer.ReadPixels(new Rect(0f, 0f, this.ScreenshotRenderBuffer.width, this.ScreenshotRenderBuffer.height), 0, 0);
 		RenderTexture.active = active;
 		// Tick count gives a file name that differs between successive captures.
-		string text = DateTime.Now.Ticks + string.Empty;
+		string fileName = DateTime.Now.Ticks + string.Empty;
 		if (GlobalFlags.EmulateScreenshot)
 		{
-			ImageManipulation.SaveTexture(this._screenshotReadBuffer, text);
+			ImageManipulation.SaveTexture(this._screenshotReadBuffer, fileName);
 		}
 		else
 		{
-			NativeToolkit.SaveImage(this._screenshotReadBuffer, text, "png");
+			NativeToolkit.SaveImage(this._screenshotReadBuffer, fileName, "png");
 		}
 	}
 
