@@ -13,7 +13,7 @@ public class ScrollRectButton : MonoBehaviour
 
 	private void Start()
 	{
-		this.SourceButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.Pressed));
+		this.SourceButton.onClick.AddListener(this.Pressed);
 	}
 
 	private void Update()
@@ -29,9 +29,9 @@ public class ScrollRectButton : MonoBehaviour
 		{
 			return;
 		}
-		int num = (!this.ScrollUp) ? -1 : 1;
+		int direction = this.ScrollUp ? 1 : -1;
 		// Adds to the current velocity, so repeated taps speed the scroll up instead of resetting
 		// it.
-		this.TargetScrollRect.velocity += new Vector2(0f, 500f * (float)num);
+		this.TargetScrollRect.velocity += new Vector2(0f, Velocity * direction);
 	}
 }
