@@ -41,11 +41,11 @@ public class RenderTextureFactory
 	{
 		// ARGB32 counts 4 bytes a pixel and every other format 8, e.g. 1024 x 1024 ARGB32 gives
 		// 4096 KB.
-		float num = 8f;
+		float bytesPerPixel = 8f;
 		if (texture.format == RenderTextureFormat.ARGB32)
 		{
-			num = 4f;
+			bytesPerPixel = 4f;
 		}
-		return (float)texture.width * (float)texture.height * num / 1024f;
+		return (float)texture.width * texture.height * bytesPerPixel / 1024f;
 	}
 }
