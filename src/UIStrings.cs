@@ -50,7 +50,7 @@ public class UIStrings : MonoBehaviour
 	{
 		// Portuguese maps to pt-BR, Spanish to es-MX, Russian to ru; every other language falls
 		// back to English.
-		string text = "en";
+		string languageCode = "en";
 		SystemLanguage systemLanguage = Application.systemLanguage;
 		if (systemLanguage != SystemLanguage.Portuguese)
 		{
@@ -58,22 +58,22 @@ public class UIStrings : MonoBehaviour
 			{
 				if (systemLanguage == SystemLanguage.Russian)
 				{
-					text = "ru";
+					languageCode = "ru";
 				}
 			}
 			else
 			{
-				text = "es-MX";
+				languageCode = "es-MX";
 			}
 		}
 		else
 		{
-			text = "pt-BR";
+			languageCode = "pt-BR";
 		}
 		// Switching only on mismatch avoids reloading the language file for every key.
-		if (text != LanguageManager.Instance.CurrentlyLoadedCulture.languageCode)
+		if (languageCode != LanguageManager.Instance.CurrentlyLoadedCulture.languageCode)
 		{
-			LanguageManager.Instance.ChangeLanguage(text);
+			LanguageManager.Instance.ChangeLanguage(languageCode);
 		}
 		return LanguageManager.Instance.GetTextValue(key);
 	}
