@@ -92,11 +92,11 @@ public class FluidPhysics
 
         if (Viscosity > 0) {
             for (var i = 0; i < iterations; i++) {
-                // Viscosity 0.5 gives 2 and alpha 1/6; the values do not change per pass, so they
-                // could be computed once.
-                var viscosity = 1f / Viscosity;
-                var alpha = 1f / (4f + viscosity);
-                BufferedRenderTexture.ApplyViscosity(VelocityXTexture, VelocityYTexture, viscosity, alpha);
+                // Viscosity 0.5 gives alpha 2 and rBeta 1/6; the values do not change per pass, so
+                // they could be computed once.
+                var alpha = 1f / Viscosity;
+                var rBeta = 1f / (4f + alpha);
+                BufferedRenderTexture.ApplyViscosity(VelocityXTexture, VelocityYTexture, alpha, rBeta);
             }
         }
 
