@@ -46,8 +46,8 @@ public class FluidBehavior : MonoBehaviour
     void Update()
     {
         // Limit the update rate to a minimum
-        double millisBetweenFrames = (DateTime.Now - _prevUpdateTime).TotalSeconds;
-        if (millisBetweenFrames < MinUpdateTime)
+        double secondsBetweenFrames = (DateTime.Now - _prevUpdateTime).TotalSeconds;
+        if (secondsBetweenFrames < MinUpdateTime)
         {
             return;
         }
@@ -141,7 +141,7 @@ public class FluidBehavior : MonoBehaviour
 	{
 		// Requires an object tagged "Fluid" carrying this component, or an exception follows.
 		GameObject behaviorGO = GameObject.FindGameObjectWithTag("Fluid");
-        // Return an instance of the FluidBehavior attacted to the GameObject
+        // Return an instance of the FluidBehavior attached to the GameObject
 		return behaviorGO.GetComponent<FluidBehavior>();
 	}
 }
