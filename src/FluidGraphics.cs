@@ -132,7 +132,7 @@ public class FluidGraphics
         }
     }
 
-    private void DebugScreenCatpure()
+    private void DebugScreenCapture()
     {
         // Only when the global flag is on; the target folder is relative to the working directory.
         if (GlobalFlags.SpaceBarCaptureScreen && Input.GetKeyDown(KeyCode.Space)) {
@@ -157,7 +157,7 @@ public class FluidGraphics
         // Stored so splats added later use the same aspect correction as this frame.
         _textureSizeRatio = textureSizeRatio;
 
-        DebugScreenCatpure();
+        DebugScreenCapture();
         LoadMaterialsIfNeeded();
 
         // Default image source; every mode except RGBAFluid keeps it, RGBAFluid replaces it with
