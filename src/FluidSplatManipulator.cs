@@ -31,8 +31,8 @@ public abstract class FluidSplatManipulator : MonoBehaviour
     {
         _fluid = FluidBehavior.FindInScene();
         _fluidRectTransform = _fluid.GetComponent<RectTransform>();
-        var tagMenuBar = GameObject.FindGameObjectWithTag("MenuBar");
-        _menuBarRectTransform = tagMenuBar.GetComponent<RectTransform>();
+        var menuBar = GameObject.FindGameObjectWithTag("MenuBar");
+        _menuBarRectTransform = menuBar.GetComponent<RectTransform>();
 
     }
 
@@ -45,7 +45,7 @@ public abstract class FluidSplatManipulator : MonoBehaviour
         var timeElapsedSinceLastUpdate = (currentCallTime - _prevUpdateTime).TotalSeconds;
         
         // Calls closer than 10 ms apart are dropped, limiting splats to at most 100 per second.
-        if (timeElapsedSinceLastUpdate < 0.01f)
+        if (timeElapsedSinceLastUpdate < FluidBehavior.MinUpdateTime)
         {
             return;
         }
