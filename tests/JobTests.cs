@@ -33,7 +33,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job01_FluidRunsPhysicsThenRenderPassesEveryFrame()
+    public void FluidRunsPhysicsThenRenderPassesEveryFrame()
     {
         Game.Launch();
         Game.Frames(1);
@@ -68,7 +68,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_DragAddsTheActivePresetsSplatsAtThePointer()
+    public void DragAddsTheActivePresetsSplatsAtThePointer()
     {
         Game.Launch();
         Game.Drag(300, 400, 20, 20);
@@ -103,7 +103,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_FluidTypeTogglesApplyTheirPresetAndGateProOnes()
+    public void FluidTypeTogglesApplyTheirPresetAndGateProOnes()
     {
         Game.Launch();
         var fluid = Game.Get<FluidBehavior>("Fluid");
@@ -133,7 +133,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_GradientSwatchesColourTheFluidAndTheTypeButtons()
+    public void GradientSwatchesColourTheFluidAndTheTypeButtons()
     {
         Game.Launch();
         var gradients = Game.Get<GenerateFluidGradientButtons>("FluidColorGrid").FluidGradients;
@@ -157,7 +157,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_PauseStopsPhysicsAndAdvectionAndSwapsTheIcon()
+    public void PauseStopsPhysicsAndAdvectionAndSwapsTheIcon()
     {
         Game.Launch();
         Game.Click("PauseButton");
@@ -175,7 +175,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_ScreenshotSavesThePngOfTheFluidAreaAndShowsTheIndicator()
+    public void ScreenshotSavesThePngOfTheFluidAreaAndShowsTheIndicator()
     {
         Game.Launch();
         Game.Click("ScreenshotButton");
@@ -199,7 +199,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_UpgradeAnswersShowInTheDialogAndPaymentUnlocksPro()
+    public void UpgradeAnswersShowInTheDialogAndPaymentUnlocksPro()
     {
         Game.Launch();
         Game.Click("FluidTypeToggles/5");
@@ -228,7 +228,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_FreeTrialStartsOnlyAfterAPostAndLastsAcrossLaunches()
+    public void FreeTrialStartsOnlyAfterAPostAndLastsAcrossLaunches()
     {
         string folder = Game.NewDataFolder();
         Game.Launch(dataFolder: folder);
@@ -251,7 +251,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_RatePromptOpensOnTheFifthLaunch()
+    public void RatePromptOpensOnTheFifthLaunch()
     {
         string folder = Game.NewDataFolder();
         for (int launch = 1; launch <= 4; launch++)
@@ -266,7 +266,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_DeviceCheckDisablesTheFluidOnWeakDevicesAndEscapeQuits()
+    public void DeviceCheckDisablesTheFluidOnWeakDevicesAndEscapeQuits()
     {
         Game.Launch(setUp: () => Player.MaxTextureSize = 512);
         Assert.False(GlobalFlags.DeviceSupportsFlowplay);
@@ -293,7 +293,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_LayoutFollowsTheScreensOrientation()
+    public void LayoutFollowsTheScreensOrientation()
     {
         Game.Launch();
         Assert.Equal(new Vector2(600, 800), Game.Get<CanvasScaler>("Canvas").referenceResolution);
@@ -321,7 +321,7 @@ public class JobTests
     [Theory]
     [InlineData("Russian", "Перейти на Pro", "Снимок экрана сохранён", "[Оцени это приложение]")]
     [InlineData("German", "Upgrade to Pro", "Screenshot saved", "[Rate This App]")]
-    public void Job12_UiTextFollowsTheSystemLanguage(string language, string upgrade, string screenshotSaved, string rateTitle)
+    public void UiTextFollowsTheSystemLanguage(string language, string upgrade, string screenshotSaved, string rateTitle)
     {
         // UIStrings reads the language once per process, so each language runs in its own player.
         string folder = Game.NewDataFolder();
@@ -350,7 +350,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_DialogShowsItsTextsOnceAndHidingRunsTheOkAction()
+    public void DialogShowsItsTextsOnceAndHidingRunsTheOkAction()
     {
         Game.Launch();
         int ran = 0;
@@ -369,7 +369,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_ScrollButtonsAddVelocityAndStopAtTheirEnd()
+    public void ScrollButtonsAddVelocityAndStopAtTheirEnd()
     {
         Game.Launch();
         var scroll = Game.Get<ScrollRect>("FluidColorScrollRect");
@@ -386,7 +386,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_DebugPanelButtonsRunTheirPassesOnTheDebugGrid()
+    public void DebugPanelButtonsRunTheirPassesOnTheDebugGrid()
     {
         Game.Launch("Debug");
         var expected = new Dictionary<string, string>
@@ -417,7 +417,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_TestStoreButtonsReachTheBillingStandIn()
+    public void TestStoreButtonsReachTheBillingStandIn()
     {
         Game.Launch("Store");
         string log = Game.CaptureLog(() =>
@@ -436,7 +436,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job17_ColourAndImageHelpersAndInputAutomation()
+    public void ColourAndImageHelpersAndInputAutomation()
     {
         var colour = new Color(0.2f, 0.6f, 0.4f, 0.5f);
         var back = new HSBColor(colour).ToColor();
